@@ -1,0 +1,27 @@
+using KC_HN_Tools;
+
+namespace IL.Common
+{
+    public class WebService
+    {
+		private string url;
+		public string Url
+		{
+			get
+			{
+				return url;
+			}
+			set
+			{
+				url = value;
+			}
+		}
+
+		public string TestInterface(string msgHead, string msgBody)
+		{
+            var client = new CommonEntranceWsPortTypeClient("CommonEntranceWsHttpSoap12Endpoint");
+            return client.CallInterface(msgHead, msgHead);
+		}
+
+    }
+}
