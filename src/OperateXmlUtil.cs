@@ -54,9 +54,9 @@ namespace IL.Common
         {
             try
             {
-                // Path is folder\siteName+siteNo.xml, e.g. siteName "A" and siteNo "01" give
-                // REC\A01.xml.
-                string filePath = string.Format(@"{0}\{1}{2}.xml", DefaultPath, siteName, siteNo);
+                // Path is folder/siteName+siteNo.xml, e.g. siteName "A" and siteNo "01" give
+                // REC/A01.xml, with the separator of the system it runs on.
+                string filePath = Path.Combine(DefaultPath, string.Format("{0}{1}.xml", siteName, siteNo));
                 //文件不存在汇创建根节点并创建该员工的子节点
                 if (!File.Exists(filePath))
                 {
@@ -315,7 +315,7 @@ namespace IL.Common
         /// </summary>
         public string GetConfigPath(string siteName, string siteNo)
         {
-            string filePath = string.Format(@"{0}\{1}{2}.xml", DefaultPath, siteName, siteNo);
+            string filePath = Path.Combine(DefaultPath, string.Format("{0}{1}.xml", siteName, siteNo));
             return filePath;
         }
 
@@ -366,11 +366,9 @@ namespace IL.Common
         {
             try
             {
-                // The shared document is reloaded from disk before saving, so the node passed in
-                // must belong to that document after the reload for the change to be written.
-                xmlDoc.Load(configPath);
+                // Saves the node's own document, as InsertNode does.
                 node.InnerText = value;
-                xmlDoc.Save(configPath);
+                node.OwnerDocument.Save(configPath);
                 return true;
             }
             catch
@@ -391,11 +389,10 @@ namespace IL.Common
         {
             try
             {
-                xmlDoc.Load(configPath);
                 // Throws if the node is not an element, which gives a false result.
                 XmlElement element1 = (XmlElement)node;
                 element1.SetAttribute(attributeName, attributeValue);
-                xmlDoc.Save(configPath);
+                node.OwnerDocument.Save(configPath);
                 return true;
             }
             catch

@@ -20,7 +20,7 @@ namespace IL.Common
 		public string TestInterface(string msgHead, string msgBody)
 		{
             var client = new CommonEntranceWsPortTypeClient("CommonEntranceWsHttpSoap12Endpoint");
-            return client.CallInterface(msgHead, msgHead);
+            return client.CallInterface(msgHead, msgBody);
 		}
 
     }
