@@ -3,7 +3,7 @@
 # The example command: bash run.sh example <visitNo> <empCode>
 # Installs what is missing (Debian's mono-complete and mariadb-server), starts MariaDB with the
 # database, user and schema of src/Sql, and the SOAP stand-in; builds, runs the tests or the example
-# under Mono with stubs/bin (nbtstat) on PATH; then stops what it started.
+# under Mono with stubs/path (nbtstat) on PATH; then stops what it started.
 set -euo pipefail
 cd "$(dirname "$0")"
 root=$PWD
@@ -43,7 +43,7 @@ soap=$!
 port=$(grep -o '127\.0\.0\.1:[0-9]*' src/App.config | cut -d: -f2)
 for _ in $(seq 50); do (echo >"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 
-export DOTNET_NOLOGO=1 DOTNET_CLI_TELEMETRY_OPTOUT=1 PATH="$root/stubs/bin:$PATH"
+export DOTNET_NOLOGO=1 DOTNET_CLI_TELEMETRY_OPTOUT=1 PATH="$root/stubs/path:$PATH"
 if [ "$mode" = example ]; then
     dotnet build example/IL.Common.Example.csproj -v q -nologo
     cd example/bin/Debug/net48
