@@ -25,6 +25,10 @@ def find(element, name):
     return next((e for e in element.iter() if local(e.tag) == name), None)
 
 
+def text(element, name):
+    return next((e.text or '' for e in element.iter() if local(e.tag) == name), '')
+
+
 def process(msg_header, msg_body):
     """The result XML for one call: (code, text)."""
     try:
@@ -53,15 +57,13 @@ class Handler(BaseHTTPRequestHandler):
 
     def do_POST(self):
         request = ET.fromstring(self.rfile.read(int(self.headers.get('Content-Length', 0))))
-        body = find(request, 'Body')
-        call = body[0]
-        header, message = find(call, 'msgHeader'), find(call, 'msgBody')
-        code, text = process(header.text or '' if header is not None else '', message.text or '' if message is not None else '')
+        call = find(request, 'Body')[0]
+        code, result_text = process(text(call, 'msgHeader'), text(call, 'msgBody'))
 
         result = ET.Element('root')
         ET.SubElement(result, 'processResultCode').text = code
-        ET.SubElement(result, 'processResult').text = text
-        namespace = call.tag[1:].split('}')[0] if call.tag.startswith('{') else ''
+        ET.SubElement(result, 'processResult').text = result_text
+        namespace = call.tag[1:].split('}')[0]
         envelope = ET.Element('{%s}Envelope' % SOAP12)
         soap_header = ET.SubElement(envelope, '{%s}Header' % SOAP12)
         ET.SubElement(soap_header, '{%s}Action' % ADDRESSING).text = 'urn:CallInterfaceResponse'
