@@ -20,6 +20,8 @@ namespace IL.Common
         /// </summary>
         private static Microsoft.Practices.EnterpriseLibrary.Logging.LogWriter writer;
 
+        private static readonly object writerLock = new object();
+
         /// <summary>
         /// Logwriter
         /// </summary>
@@ -27,10 +29,11 @@ namespace IL.Common
         {
             get
             {
-                // Created on first use so that loading this class does not read the logging
-                // configuration; the check is not locked.
-                if (writer == null)
-                    writer = new Microsoft.Practices.EnterpriseLibrary.Logging.LogWriterFactory().Create();
+                // Created once, on first use, so that loading this class does not read the logging
+                // configuration.
+                lock (writerLock)
+                    if (writer == null)
+                        writer = new Microsoft.Practices.EnterpriseLibrary.Logging.LogWriterFactory().Create();
                 return writer;
             }
         }
@@ -120,7 +123,7 @@ namespace IL.Common
         {
             if (catagories == LogCatagories.SQL)
             {
-                LogDebug(string.Format("ERROR {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFromat), ex.Message, ex.StackTrace));
+                LogDebug(string.Format("IFNO {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFromat), ex.Message, ex.StackTrace));
             }
             else
             {

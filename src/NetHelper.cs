@@ -71,6 +71,7 @@ namespace IL.Common
                         // The whole output is read after the process exits.
                         proc.WaitForExit();
                         string str = proc.StandardOutput.ReadToEnd();
+                        proc.Close();
                         //匹配MAC地址
                         if (Regex.IsMatch(str, @"MAC\s*Address\s*=\s*(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})", RegexOptions.IgnoreCase))//匹配带横杠，例如40-E2-30-4A-8E-vB
                         {
@@ -95,8 +96,11 @@ namespace IL.Common
 
                             //启动进程
                             proc.Start();
-                            proc.WaitForExit();
+                            // Read to the end before waiting, so that a listing longer than the pipe
+                            // holds cannot block the process.
                             string str = proc.StandardOutput.ReadToEnd();
+                            proc.WaitForExit();
+                            proc.Close();
                             //匹配MAC地址
                             if (Regex.IsMatch(str, @"(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})\r\r\n\s*DHCP\s*Enabled\s*(\s*.\s*)*", RegexOptions.IgnoreCase))//匹配带横杠，例如40-E2-30-4A-8E-vB
                             {

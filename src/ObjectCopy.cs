@@ -34,8 +34,9 @@ namespace IL.Common
                 PropertyInfo[] Copifield = type.GetProperties();
                 foreach (PropertyInfo item in Copifield)
                 {
-                    // Read-only or indexed properties throw here, which also ends in null.
-                    item.SetValue(Copyobject, item.GetValue(obj, null), null);
+                    // Read-only and indexed properties are skipped.
+                    if (item.CanWrite && item.GetIndexParameters().Length == 0)
+                        item.SetValue(Copyobject, item.GetValue(obj, null), null);
                 }
                 return Copyobject;
             }

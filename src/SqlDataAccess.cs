@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;//xml
 using System.Xml.XPath;
 using System.Xml.Serialization;
@@ -47,7 +48,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -80,7 +81,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -100,7 +101,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -121,7 +122,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmdText, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -138,13 +139,13 @@ namespace IL.Common
 			try
 			{
 				SqlLog(sql);
-				var result = ctx.ExecuteSqlStringAccessor<T>(sql);
+				var result = ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
 				return result;
 			}
 			catch (Exception exp)
 			{
 				SqlLog(sql, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -167,7 +168,7 @@ namespace IL.Common
             catch (Exception exp)
             {
                 SqlLog(command, exp);
-                throw exp;
+                throw;
             }
 	    }
 
@@ -201,7 +202,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -234,7 +235,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -254,7 +255,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmd, exp);
-				throw exp;
+				throw;
 			}
 		}
 
@@ -275,7 +276,7 @@ namespace IL.Common
 			catch (Exception exp)
 			{
 				SqlLog(cmdText, exp);
-				throw exp;
+				throw;
 			}
 			
 		}
@@ -293,13 +294,13 @@ namespace IL.Common
 			try
 			{
 				SqlLog(sql);
-				var result = ctx.ExecuteSqlStringAccessor<T>(sql);
+				var result = ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
 				return result;
 			}
 			catch (Exception exp)
 			{
 				SqlLog(sql, exp);
-				throw exp;
+				throw;
 			}
 		}
 		#endregion  老版本函数

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Data;
@@ -9,7 +10,7 @@ namespace IL.Common
 {
     public class UEHelper
     {
-        public static IDictionary<string, string> StaticSql = new Dictionary<string, string>();
+        public static IDictionary<string, string> StaticSql = new ConcurrentDictionary<string, string>();
         public static object o = new object();
         /// <summary>
         /// 由静态变量方法获取Select语句字段

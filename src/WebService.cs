@@ -20,7 +20,9 @@ namespace IL.Common
 		public string TestInterface(string msgHead, string msgBody)
 		{
             var client = new CommonEntranceWsPortTypeClient("CommonEntranceWsHttpSoap12Endpoint");
-            return client.CallInterface(msgHead, msgBody);
+            string result = client.CallInterface(msgHead, msgBody);
+            client.Close();
+            return result;
 		}
 
     }

@@ -10,6 +10,7 @@ namespace IL.Common.Tests
         {
             public string Name { get; set; }
             public int Age { get; set; }
+            public string Label { get { return Name + "/" + Age; } }
         }
 
         [Fact]
@@ -46,6 +47,7 @@ namespace IL.Common.Tests
             Assert.NotSame(source, copy);
             Assert.Equal("Li", copy.Name);
             Assert.Equal(40, copy.Age);
+            Assert.Equal("Li/40", copy.Label);
             Assert.Equal(7, ObjectCopy.Copy(7));
         }
 
