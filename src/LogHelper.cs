@@ -13,10 +13,10 @@ namespace IL.Common
         /// Shared timestamp format for every line this class builds; the trailing five-digit
         /// fraction gives sub-millisecond ordering.
         /// </summary>
-        private const string dtFromat = "yyyy-MM-dd HH:mm:ss fffff";
+        private const string dtFormat = "yyyy-MM-dd HH:mm:ss fffff";
 
         /// <summary>
-        /// Lazy InIt
+        /// Lazy init
         /// </summary>
         private static Microsoft.Practices.EnterpriseLibrary.Logging.LogWriter writer;
 
@@ -74,7 +74,7 @@ namespace IL.Common
             // every other category is forwarded with its mapped value.
             if (catagories == LogCatagories.SQL)
             {
-                LogDebug(string.Format("DEBUG {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFromat), ex.Message, ex.StackTrace));
+                LogDebug(string.Format("DEBUG {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFormat), ex.Message, ex.StackTrace));
             }
             else
             {
@@ -91,11 +91,11 @@ namespace IL.Common
             {
                 // The SQL branch calls the single-argument overload, which builds the entry
                 // itself, so no recursion into this method occurs.
-                LogDebug(string.Format("DEBUG {0}：{1}", DateTime.Now.ToString(dtFromat), logContent));
+                LogDebug(string.Format("DEBUG {0}：{1}", DateTime.Now.ToString(dtFormat), logContent));
             }
             else
             {
-                MediII.Common.LogHelper.LogDebug(string.Format("DEBUG {0}：{1}", DateTime.Now.ToString(dtFromat), logContent), LTOMCatagories(catagories));
+                MediII.Common.LogHelper.LogDebug(string.Format("DEBUG {0}：{1}", DateTime.Now.ToString(dtFormat), logContent), LTOMCatagories(catagories));
             }
         }
 
@@ -108,11 +108,11 @@ namespace IL.Common
             {
                 // SQL errors are still written by the verbose SQL writer; only the "ERROR" prefix
                 // in the text marks their level.
-                LogDebug(string.Format("ERROR {0}：{1}", DateTime.Now.ToString(dtFromat), logContent));
+                LogDebug(string.Format("ERROR {0}：{1}", DateTime.Now.ToString(dtFormat), logContent));
             }
             else
             {
-                MediII.Common.LogHelper.LogError(string.Format("ERROR {0}：{1}", DateTime.Now.ToString(dtFromat), logContent), LTOMCatagories(catagories));
+                MediII.Common.LogHelper.LogError(string.Format("ERROR {0}：{1}", DateTime.Now.ToString(dtFormat), logContent), LTOMCatagories(catagories));
             }
         }
 
@@ -123,7 +123,7 @@ namespace IL.Common
         {
             if (catagories == LogCatagories.SQL)
             {
-                LogDebug(string.Format("IFNO {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFromat), ex.Message, ex.StackTrace));
+                LogDebug(string.Format("IFNO {0}：{1}\r\n{2}", DateTime.Now.ToString(dtFormat), ex.Message, ex.StackTrace));
             }
             else
             {
@@ -138,11 +138,11 @@ namespace IL.Common
         {
             if (catagories == LogCatagories.SQL)
             {
-                LogDebug(string.Format("IFNO {0}：{1}", DateTime.Now.ToString(dtFromat), logContent));
+                LogDebug(string.Format("IFNO {0}：{1}", DateTime.Now.ToString(dtFormat), logContent));
             }
             else
             {
-                MediII.Common.LogHelper.LogInfo(string.Format("IFNO {0}：{1}", DateTime.Now.ToString(dtFromat), logContent), LTOMCatagories(catagories));
+                MediII.Common.LogHelper.LogInfo(string.Format("IFNO {0}：{1}", DateTime.Now.ToString(dtFormat), logContent), LTOMCatagories(catagories));
             }
         }
 
@@ -184,7 +184,7 @@ namespace IL.Common
             int index = 0;
             while (ex != null)
             {
-                le.ExtendedProperties.Add(new KeyValuePair<string, object>( index + ":Time", DateTime.Now.ToString(dtFromat)));
+                le.ExtendedProperties.Add(new KeyValuePair<string, object>( index + ":Time", DateTime.Now.ToString(dtFormat)));
                 // The message is recorded only when the source is also present.
                 if (!String.IsNullOrEmpty(ex.Source))
                     if (!string.IsNullOrEmpty(ex.Message))

@@ -17,7 +17,7 @@ namespace IL.Common
         /// Cached after the first successful lookup; each fallback path below runs only while this
         /// is null or blank.
         /// </summary>
-        private static string _MaccAddr;
+        private static string _MacAddr;
 
         /// <summary>
         /// 获取Mac地址
@@ -26,7 +26,7 @@ namespace IL.Common
         {
             // Tries WMI first, then nbtstat, then ipconfig; each fallback runs only if the step
             // before it throws.
-            if (string.IsNullOrWhiteSpace(_MaccAddr))
+            if (string.IsNullOrWhiteSpace(_MacAddr))
             {
                 string macAddress = string.Empty;
                 try
@@ -50,7 +50,7 @@ namespace IL.Common
                     // WMI gives colon-separated bytes; these are rejoined with hyphens to match
                     // the format the fallbacks parse, e.g. 00:1A:2B becomes 00-1A-2B.
                     string[] add = macAddress.Split(':');
-                    _MaccAddr = string.Join("-", add);
+                    _MacAddr = string.Join("-", add);
                 }
                 catch
                 {
@@ -77,7 +77,7 @@ namespace IL.Common
                         {
                             // The first group is the hyphen-separated address after "MAC Address
                             // =".
-                            _MaccAddr = Regex.Match(str, @"MAC\s*Address\s*=\s*(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})", RegexOptions.IgnoreCase).Groups[1].Value;
+                            _MacAddr = Regex.Match(str, @"MAC\s*Address\s*=\s*(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})", RegexOptions.IgnoreCase).Groups[1].Value;
                         }
                     }
                     catch
@@ -106,18 +106,18 @@ namespace IL.Common
                             {
                                 // Picks the hyphenated value that directly precedes a "DHCP
                                 // Enabled" line.
-                                _MaccAddr = Regex.Match(str, @"(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})\r\r\n\s*DHCP\s*Enabled\s*(\s*.\s*)*", RegexOptions.IgnoreCase).Groups[1].Value;
+                                _MacAddr = Regex.Match(str, @"(([0-9a-zA-Z]{2}-)*[0-9a-zA-Z]{2})\r\r\n\s*DHCP\s*Enabled\s*(\s*.\s*)*", RegexOptions.IgnoreCase).Groups[1].Value;
                             }
                         }
                         catch
                         {
                             // Marker value returned only when all three lookups throw.
-                            _MaccAddr = "unknow";
+                            _MacAddr = "unknow";
                         }
                     }
                 }
             }
-            return _MaccAddr;
+            return _MacAddr;
         }
 
         /// <summary>
@@ -133,13 +133,13 @@ namespace IL.Common
         {
             if (string.IsNullOrWhiteSpace(_IP))
             {
-                IPHostEntry ipEntery = Dns.GetHostEntry(Dns.GetHostName());
+                IPHostEntry ipEntry = Dns.GetHostEntry(Dns.GetHostName());
                 // Only IPv4 is accepted, which skips link-local IPv6 entries that can come first.
-                for (int i = 0; i != ipEntery.AddressList.Length; i++)
+                for (int i = 0; i != ipEntry.AddressList.Length; i++)
                 {
-                    if (ipEntery.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                    if (ipEntry.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
-                        _IP = StrHelepr.Obj2StrTrim(ipEntery.AddressList[i]);
+                        _IP = StrHelepr.Obj2StrTrim(ipEntry.AddressList[i]);
                         break;
                     }
                 }

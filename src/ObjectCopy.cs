@@ -30,15 +30,15 @@ namespace IL.Common
                 }
                 // Needs a public parameterless constructor; without one the call throws, the error
                 // is logged and null is returned.
-                object Copyobject = Activator.CreateInstance(type);
-                PropertyInfo[] Copifield = type.GetProperties();
-                foreach (PropertyInfo item in Copifield)
+                object copyObject = Activator.CreateInstance(type);
+                PropertyInfo[] properties = type.GetProperties();
+                foreach (PropertyInfo item in properties)
                 {
                     // Read-only and indexed properties are skipped.
                     if (item.CanWrite && item.GetIndexParameters().Length == 0)
-                        item.SetValue(Copyobject, item.GetValue(obj, null), null);
+                        item.SetValue(copyObject, item.GetValue(obj, null), null);
                 }
-                return Copyobject;
+                return copyObject;
             }
             catch (Exception ex)
             {

@@ -231,10 +231,10 @@ namespace IL.Common
                 // text.
                 XmlDocument xmlDoc = new XmlDocument();
                 XmlNode root = xmlDoc.CreateElement("Root");
-                XmlElement nodeMsgNo = xmlDoc.CreateElement("visitNo");
-                nodeMsgNo.InnerText = visitNo;
+                XmlElement nodeVisitNo = xmlDoc.CreateElement("visitNo");
+                nodeVisitNo.InnerText = visitNo;
 
-                root.AppendChild(nodeMsgNo);
+                root.AppendChild(nodeVisitNo);
                 xmlDoc.AppendChild(root);
                 return xmlDoc.InnerXml;
             }
@@ -390,8 +390,8 @@ namespace IL.Common
             try
             {
                 // Throws if the node is not an element, which gives a false result.
-                XmlElement element1 = (XmlElement)node;
-                element1.SetAttribute(attributeName, attributeValue);
+                XmlElement element = (XmlElement)node;
+                element.SetAttribute(attributeName, attributeValue);
                 node.OwnerDocument.Save(configPath);
                 return true;
             }

@@ -32,7 +32,7 @@ namespace IL.Common.Tests
             File.WriteAllText(script, "#!/bin/sh\ni=0\nwhile [ $i -lt 2000 ]; do echo \"   Description . . . . . . . . . . . : Ethernet adapter $i\"; i=$((i+1)); done\n"
                 + "printf '   Physical Address. . . . . . . . . : 0A-0B-0C-0D-0E-0F\\r\\r\\n   DHCP Enabled. . . . . . . . . . . : Yes\\r\\r\\n'\n");
             Process.Start("/bin/chmod", "+x " + script).WaitForExit();
-            FieldInfo cache = typeof(NetHelper).GetField("_MaccAddr", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo cache = typeof(NetHelper).GetField("_MacAddr", BindingFlags.NonPublic | BindingFlags.Static);
             string path = Environment.GetEnvironmentVariable("PATH");
             try
             {
