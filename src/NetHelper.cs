@@ -49,8 +49,7 @@ namespace IL.Common
 
                     // WMI gives colon-separated bytes; these are rejoined with hyphens to match
                     // the format the fallbacks parse, e.g. 00:1A:2B becomes 00-1A-2B.
-                    string[] add = macAddress.Split(':');
-                    _MacAddr = string.Join("-", add);
+                    _MacAddr = string.Join("-", macAddress.Split(':'));
                 }
                 catch
                 {

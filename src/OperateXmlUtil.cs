@@ -126,8 +126,7 @@ namespace IL.Common
             {
                 xmlDoc.Load(filePath);
                 // Matches only a root element named exactly "Root".
-                XmlNode root = xmlDoc.SelectSingleNode("Root");
-                return root;
+                return xmlDoc.SelectSingleNode("Root");
             }
             catch
             {
@@ -146,8 +145,7 @@ namespace IL.Common
             {
                 xmlDoc.LoadXml(Content);
                 // Matches lower-case "root", unlike the files, which use "Root".
-                XmlNode root = xmlDoc.SelectSingleNode("root");
-                return root;
+                return xmlDoc.SelectSingleNode("root");
             }
             catch
             {
@@ -166,8 +164,7 @@ namespace IL.Common
             try
             {
                 xmlDoc.LoadXml(Content);
-                XmlNode root = xmlDoc.SelectSingleNode(RootName);
-                return root;
+                return xmlDoc.SelectSingleNode(RootName);
             }
             catch
             {
@@ -188,8 +185,7 @@ namespace IL.Common
             {
                 xmlDoc.LoadXml(Content);
                 // A missing node or attribute throws, and that becomes a null return.
-                string value = xmlDoc.SelectSingleNode(nodePath).Attributes[attrName].Value;
-                return value;
+                return xmlDoc.SelectSingleNode(nodePath).Attributes[attrName].Value;
             }
             catch
             {
@@ -210,8 +206,7 @@ namespace IL.Common
                 xmlDoc.LoadXml(Content);
                 // The list is tied to the shared document, so it stays valid only until the next
                 // load.
-                XmlNodeList nodeItem = xmlDoc.SelectNodes(nodePath);
-                return nodeItem;
+                return xmlDoc.SelectNodes(nodePath);
             }
             catch
             {
@@ -315,8 +310,7 @@ namespace IL.Common
         /// </summary>
         public string GetConfigPath(string siteName, string siteNo)
         {
-            string filePath = Path.Combine(DefaultPath, string.Format("{0}{1}.xml", siteName, siteNo));
-            return filePath;
+            return Path.Combine(DefaultPath, string.Format("{0}{1}.xml", siteName, siteNo));
         }
 
 

@@ -139,8 +139,7 @@ namespace IL.Common
 			try
 			{
 				SqlLog(sql);
-				var result = ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
-				return result;
+				return ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
 			}
 			catch (Exception exp)
 			{
@@ -162,8 +161,7 @@ namespace IL.Common
             try
             {
                 SqlLog(command);
-                var result = ctx.ExecuteDataSet(command);
-                return result;
+                return ctx.ExecuteDataSet(command);
             }
             catch (Exception exp)
             {
@@ -294,8 +292,7 @@ namespace IL.Common
 			try
 			{
 				SqlLog(sql);
-				var result = ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
-				return result;
+				return ctx.ExecuteSqlStringAccessor<T>(sql).ToList();
 			}
 			catch (Exception exp)
 			{

@@ -51,8 +51,7 @@ namespace IL.Common
         {
             string sql = GetSelectStr<T>();
             sql += condition;
-            var result = ctx.DBExecuteSqlStringAccessor<T>(sql);
-            return result.ToList();
+            return ctx.DBExecuteSqlStringAccessor<T>(sql).ToList();
         }
 
         public static IList<T> GetList<T>(Database ctx, string condition, string orderbyStr)
@@ -64,8 +63,7 @@ namespace IL.Common
             {
                 sql = sql + " order by  " + orderbyStr;
             }
-            var result = ctx.DBExecuteSqlStringAccessor<T>(sql);
-            return result.ToList();
+            return ctx.DBExecuteSqlStringAccessor<T>(sql).ToList();
         }
 
         public static T GetModel<T>(Database ctx, string condition)
@@ -73,8 +71,7 @@ namespace IL.Common
         {
             string sql = GetSelectStr<T>();
             sql += condition;
-            var result = ctx.DBExecuteSqlStringAccessor<T>(sql);
-            return result.FirstOrDefault();
+            return ctx.DBExecuteSqlStringAccessor<T>(sql).FirstOrDefault();
         }
     }
 }
